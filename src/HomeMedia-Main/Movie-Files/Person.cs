@@ -1,0 +1,8 @@
+namespace HomeMedia_Main.Movie_Files
+{
+    public enum PersonRole
+    {
+        Director,
+        Actor
+    }
+}

@@ -1,0 +1,4 @@
+namespace HomeMedia_Main.logging
+{
+    public delegate void UpdateLogBoxNotifier(string log);
+}
