@@ -11,6 +11,7 @@ using HomeMedia_Main.Common_Files;
 using HomeMedia_Main.Common_Files.DatabaseObjects;
 using HomeMedia_Main.logging;
 using HomeMedia_Main.Movie_Files.DatabaseObjects;
+using File = HomeMedia_Main.Movie_Files.DatabaseObjects.File;
 using HomeMedia_Main.Properties;
 
 namespace HomeMedia_Main.Movie_Files
