@@ -510,7 +510,7 @@ namespace HomeMedia_Main.Movie_Files
 
                     command.CommandText = "SELECT last_insert_rowid()";
                     SQLiteDataReader reader = command.ExecuteReader();
-                    if (reader.HasRows)
+                    if (reader.Read())
                     {
                         movie.Id = int.Parse(reader[0].ToString());
                     }
@@ -521,7 +521,7 @@ namespace HomeMedia_Main.Movie_Files
                         command.CommandText = "SELECT seq FROM sqlite_sequence WHERE name = 'movie'";
                         using (reader = command.ExecuteReader())
                         {
-                            if (reader.HasRows)
+                            if (reader.Read())
                             {
                                 movie.Id = int.Parse(reader[0].ToString());
                             }
@@ -746,7 +746,7 @@ namespace HomeMedia_Main.Movie_Files
                                                     path.Replace("'", "''"));
                 reader = command.ExecuteReader();
 
-                if (!reader.HasRows)
+                if (!reader.Read())
                     return;
 
                 movieId = int.Parse(reader["id"].ToString());
@@ -860,6 +860,7 @@ namespace HomeMedia_Main.Movie_Files
                 command.CommandText = string.Format("SELECT COUNT(*) FROM file WHERE path LIKE '{0}'", file.Path.Replace("'", "''"));
                 using (SQLiteDataReader reader = command.ExecuteReader())
                 {
+                    reader.Read();
                     contained = int.Parse(reader[0].ToString()) != 0;
                 }
             }
@@ -1235,7 +1236,7 @@ namespace HomeMedia_Main.Movie_Files
                 command.CommandText = string.Format("SELECT id FROM person WHERE name LIKE '{0}'", name.Replace("'", "''"));
                 using (SQLiteDataReader reader = command.ExecuteReader())
                 {
-                    if (reader.HasRows)
+                    if (reader.Read())
                     {
                         id = int.Parse(reader[0].ToString());
                     }
@@ -1591,7 +1592,7 @@ namespace HomeMedia_Main.Movie_Files
 
                 command.CommandText = "SELECT last_insert_rowid()";
                 SQLiteDataReader reader = command.ExecuteReader();
-                if (reader.HasRows)
+                if (reader.Read())
                 {
                     genre.Id = int.Parse(reader[0].ToString());
                 }
@@ -1601,7 +1602,7 @@ namespace HomeMedia_Main.Movie_Files
                 {
                     command.CommandText = "SELECT seq FROM sqlite_sequence WHERE name = 'movie'";
                     reader = command.ExecuteReader();
-                    if (reader.HasRows)
+                    if (reader.Read())
                     {
                         genre.Id = int.Parse(reader[0].ToString());
                     }
@@ -1929,6 +1930,7 @@ namespace HomeMedia_Main.Movie_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = "SELECT COUNT(*) FROM language";
                 reader = command.ExecuteReader();
+                reader.Read();
                 if (int.Parse(reader[0].ToString()) == 0)
                 {
                     reader.Close();
@@ -2285,6 +2287,7 @@ namespace HomeMedia_Main.Movie_Files
             {
                 connection.Close();
                 connection.Dispose();
+                connection = null;
             }
         }
         #endregion

@@ -567,6 +567,7 @@ namespace HomeMedia_Main.Series_Files
 
                 command.CommandText = String.Format("SELECT id FROM series WHERE onlineId = {0}", series.OnlineId);
                 var reader = command.ExecuteReader();
+                reader.Read();
                 series.Id = int.Parse(reader[0].ToString());
 
                 reader.Close();
@@ -657,6 +658,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = String.Format("SELECT Count(*) FROM series WHERE onlineId = {0}", seriesId);
                 reader = command.ExecuteReader();
+                reader.Read();
                 String resultQuery = reader[0].ToString();
                 result = int.Parse(resultQuery) > 0;
             }
@@ -986,6 +988,7 @@ namespace HomeMedia_Main.Series_Files
                 {
                     command.CommandText = String.Format("SELECT COUNT(*) FROM season WHERE seriesId = {0} AND watched = 0", seriesId);
                     reader = command.ExecuteReader();
+                    reader.Read();
 
                     if (int.Parse(reader[0].ToString()) == 0)
                     {
@@ -1036,6 +1039,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = "SELECT seriesId, watched FROM season WHERE onlineId = " + seasonId;
                 using (reader = command.ExecuteReader())
                 {
+                    reader.Read();
                     seriesId = int.Parse(reader["seriesId"].ToString());
                     watched = bool.Parse(reader["watched"].ToString());
 
@@ -1063,6 +1067,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT COUNT(*) FROM season WHERE seriesId = {0}", seriesId);
                 using (reader = command.ExecuteReader())
                 {
+                    reader.Read();
                     seasonCount = int.Parse(reader[0].ToString());
 
                     reader.Close();
@@ -1076,6 +1081,7 @@ namespace HomeMedia_Main.Series_Files
                 {
                     command.CommandText = String.Format("SELECT COUNT(*) FROM season WHERE seriesId = {0} AND watched = 0", seriesId);
                     reader = command.ExecuteReader();
+                    reader.Read();
 
                     if (int.Parse(reader[0].ToString()) == 0)
                     {
@@ -1176,6 +1182,7 @@ namespace HomeMedia_Main.Series_Files
 
                 command.CommandText = String.Format("SELECT id FROM season WHERE onlineId = {0}", season.OnlineId);
                 var reader = command.ExecuteReader();
+                reader.Read();
                 season.Id = int.Parse(reader[0].ToString());
                 reader.Close();
                 reader.Dispose();
@@ -1235,6 +1242,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = String.Format("SELECT Count(*) FROM season WHERE onlineId = {0}", seasonId);
                 reader = command.ExecuteReader();
+                reader.Read();
                 String resultQuery = reader[0].ToString();
                 result = int.Parse(resultQuery) > 0;
             }
@@ -1498,6 +1506,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = "SELECT seasonId FROM episode WHERE onlineId = " + episodeId;
                 reader = command.ExecuteReader();
+                reader.Read();
 
                 int seasonId = int.Parse(reader[0].ToString());
                 reader.Close();
@@ -1510,6 +1519,7 @@ namespace HomeMedia_Main.Series_Files
                 {
                     command.CommandText = String.Format("SELECT COUNT(*) FROM episode WHERE seasonId = {0} AND watched = 0", seasonId);
                     reader = command.ExecuteReader();
+                    reader.Read();
 
                     if (int.Parse(reader[0].ToString()) == 0)
                     {
@@ -1560,6 +1570,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT seasonId, seriesId, episode.watched FROM episode, season WHERE episode.onlineId = {0} AND season.onlineId = seasonId", episodeId);
                 using (reader = command.ExecuteReader())
                 {
+                    reader.Read();
                     seasonId = int.Parse(reader["seasonId"].ToString());
                     seriesId = int.Parse(reader["seriesId"].ToString());
                     watched = bool.Parse(reader["watched"].ToString());
@@ -1582,6 +1593,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT COUNT(*) FROM episode WHERE seasonId = {0}", seasonId);
                 using (reader = command.ExecuteReader())
                 {
+                    reader.Read();
                     episodeCount = int.Parse(reader[0].ToString());
 
                     reader.Close();
@@ -1595,6 +1607,7 @@ namespace HomeMedia_Main.Series_Files
                 {
                     command.CommandText = String.Format("SELECT COUNT(*) FROM episode WHERE seasonId = {0} AND watched = 0", seasonId);
                     reader = command.ExecuteReader();
+                    reader.Read();
 
                     if (int.Parse(reader[0].ToString()) == 0)
                     {
@@ -1724,6 +1737,7 @@ namespace HomeMedia_Main.Series_Files
                 }
                 command.CommandText = String.Format("SELECT seriesId FROM season WHERE onlineId = {0} GROUP BY seriesId", episode.SeasonId);
                 reader = command.ExecuteReader();
+                reader.Read();
                 int seriesId = int.Parse(reader[0].ToString());
 
                 if (String.IsNullOrEmpty(episode.BannerPath) || !File.Exists(episode.BannerPath))
@@ -1793,6 +1807,7 @@ namespace HomeMedia_Main.Series_Files
 
                 command.CommandText = String.Format("SELECT id FROM episode WHERE onlineId = {0}", episode.OnlineId);
                 var reader = command.ExecuteReader();
+                reader.Read();
                 episode.Id = int.Parse(reader[0].ToString());
                 reader.Close();
                 reader.Dispose();
@@ -1856,6 +1871,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE path LIKE '{0}'", path.Replace("'", "''"));
                 reader = command.ExecuteReader();
+                reader.Read();
                 String resultQuery = reader[0].ToString();
                 result = int.Parse(resultQuery) > 0;
             }
@@ -1896,6 +1912,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE onlineId = {0}", episodeId);
                 reader = command.ExecuteReader();
+                reader.Read();
                 String resultQuery = reader[0].ToString();
                 result = int.Parse(resultQuery) > 0;
             }
@@ -2022,6 +2039,7 @@ namespace HomeMedia_Main.Series_Files
                 try
                 {
                     reader = command.ExecuteReader();
+                    reader.Read();
                     time_o_e = reader[0].ToString();
                 }
                 catch (Exception e)
@@ -2041,6 +2059,7 @@ namespace HomeMedia_Main.Series_Files
                 try
                 {
                     reader = command.ExecuteReader();
+                    reader.Read();
                     time_o_s = reader[0].ToString();
                 }
                 catch (Exception e)
@@ -2295,6 +2314,7 @@ namespace HomeMedia_Main.Series_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = "SELECT * FROM time WHERE rowId = 1";
                 reader = command.ExecuteReader();
+                reader.Read();
 
                 previousTime = reader[0].ToString();
             }
@@ -2334,6 +2354,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = "SELECT COUNT(*) FROM time";
 
                 reader = command.ExecuteReader();
+                reader.Read();
 
                 var count = int.Parse(reader[0].ToString());
 
@@ -2675,6 +2696,7 @@ namespace HomeMedia_Main.Series_Files
             {
                 connection.Close();
                 connection.Dispose();
+                connection = null;
             }
         }
 

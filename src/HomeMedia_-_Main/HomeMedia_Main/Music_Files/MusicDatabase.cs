@@ -614,6 +614,7 @@ namespace HomeMedia_Main.Music_Files
                 //Get id
                 command.CommandText = "SELECT id FROM artist WHERE name LIKE @name";
                 databaseReader = command.ExecuteReader();
+                databaseReader.Read();
                 artist.Id = int.Parse(databaseReader[0].ToString());
                 databaseReader.Close();
                 databaseReader.Dispose();
@@ -1372,6 +1373,7 @@ namespace HomeMedia_Main.Music_Files
                 command.CommandText = String.Format("SELECT COUNT(*) FROM album WHERE artistId = {0}", artistId);
                 using (databaseReader = command.ExecuteReader())
                 {
+                    databaseReader.Read();
                     if (int.Parse(databaseReader[0].ToString()) == 0)
                     {
                         DeleteArtist(artistId, false);
@@ -1540,6 +1542,7 @@ namespace HomeMedia_Main.Music_Files
                 //Get id
                 command.CommandText = String.Format("SELECT id FROM album WHERE title LIKE @title AND artistId = {0}", album.ArtistId);
                 SQLiteDataReader databaseReader = command.ExecuteReader();
+                databaseReader.Read();
                 album.Id = int.Parse(databaseReader[0].ToString());
                 databaseReader.Close();
                 databaseReader.Dispose();
@@ -1989,7 +1992,7 @@ namespace HomeMedia_Main.Music_Files
                 command.CommandText = String.Format("SELECT albumId, artistId FROM track, album WHERE track.id = {0} AND album.id = albumId", trackId);
                 databaseReader = command.ExecuteReader();
                 int albumId = -1, artistId = -1;
-                if (databaseReader.HasRows)
+                if (databaseReader.Read())
                 {
                     albumId = int.Parse(databaseReader[0].ToString());
                     artistId = int.Parse(databaseReader[1].ToString());
@@ -2003,7 +2006,7 @@ namespace HomeMedia_Main.Music_Files
                 //Delete entire album, if it has no tracks left
                 command.CommandText = String.Format("SELECT COUNT(*) FROM track WHERE albumId = {0}", albumId);
                 databaseReader = command.ExecuteReader();
-                if (databaseReader.HasRows && int.Parse(databaseReader[0].ToString()) == 0)
+                if (databaseReader.Read() && int.Parse(databaseReader[0].ToString()) == 0)
                 {
                     DeleteAlbum(albumId, artistId, false);
                 }
@@ -2261,6 +2264,7 @@ namespace HomeMedia_Main.Music_Files
                 //Get id
                 command.CommandText = "SELECT id FROM track WHERE path LIKE @path";
                 SQLiteDataReader databaseReader = command.ExecuteReader();
+                databaseReader.Read();
                 track.Id = int.Parse(databaseReader[0].ToString());
                 databaseReader.Close();
                 databaseReader.Dispose();
@@ -2303,6 +2307,7 @@ namespace HomeMedia_Main.Music_Files
 
                 //Get data
                 databaseReader = command.ExecuteReader();
+                databaseReader.Read();
                 String str = databaseReader[0].ToString();
                 ret = int.Parse(str) > 0;
             }
@@ -2603,6 +2608,7 @@ namespace HomeMedia_Main.Music_Files
                 //Get id
                 command.CommandText = "SELECT id FROM genre WHERE name LIKE @name";
                 SQLiteDataReader databaseReader = command.ExecuteReader();
+                databaseReader.Read();
                 genre.Id = int.Parse(databaseReader[0].ToString());
                 databaseReader.Close();
                 databaseReader.Dispose();
@@ -3034,6 +3040,7 @@ namespace HomeMedia_Main.Music_Files
             {
                 this.connection.Close();
                 this.connection.Dispose();
+                this.connection = null;
             }
         }
         #endregion
