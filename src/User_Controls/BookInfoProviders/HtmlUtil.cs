@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Net;
 using System.IO;
+using System.IO.Compression;
 
 namespace HomeMedia_Main
 {
@@ -55,6 +56,7 @@ namespace HomeMedia_Main
             myWebClient.Headers.Add(HttpRequestHeader.UserAgent, "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
 
             myWebClient.Proxy = null;
+            myWebClient.Encoding = encoding;
             myWebClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
             Stream responseStream = null;
             StreamReader streamReader = null;
@@ -97,6 +99,10 @@ namespace HomeMedia_Main
             {
                 //打开一个链接，可以返回一个数据流，这个数据流就是网页的内容
                 responseStream = myWebClient.OpenRead(url);
+                if ("gzip".Equals(myWebClient.ResponseHeaders[HttpResponseHeader.ContentEncoding], StringComparison.OrdinalIgnoreCase))
+                {
+                    responseStream = new GZipStream(responseStream, CompressionMode.Decompress);
+                }
                 //创建StreamReader对象
                 streamReader = new StreamReader(responseStream, encoding);
                 //读取页面内容
