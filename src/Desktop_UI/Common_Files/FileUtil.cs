@@ -62,8 +62,8 @@ namespace HomeMedia_Main.Common_Files
         var tempDir = Path.GetTempPath();
         var pathDir = Path.GetDirectoryName(path);
 
-        tempDir = Path.GetFullPath(tempDir).TrimEnd('\\');
-        pathDir = Path.GetFullPath(pathDir).TrimEnd('\\');
+        tempDir = Path.GetFullPath(tempDir).TrimEnd(Path.DirectorySeparatorChar);
+        pathDir = Path.GetFullPath(pathDir).TrimEnd(Path.DirectorySeparatorChar);
 
         if (string.Compare(tempDir, pathDir, StringComparison.InvariantCultureIgnoreCase) == 0 && File.Exists(path))
         {
