@@ -2167,7 +2167,7 @@ namespace HomeMedia_Main.Series_Files
                             command.Parameters.AddWithValue("@onlineId", reader[0]);
                             command.Parameters.AddWithValue("@title", title);
                             command.Parameters.AddWithValue("@plot", plot);
-                            command.Parameters.AddWithValue("@watched", reader[3].Equals(0) ? "1" : "0");
+                            command.Parameters.AddWithValue("@watched", reader[3].Equals(0L) ? "1" : "0");
                             command.ExecuteNonQuery();
 
                             ImportThumbsForSeries("banner.jpg", reader[0].ToString(), thumbsPath + reader[4], true);
@@ -2184,7 +2184,7 @@ namespace HomeMedia_Main.Series_Files
                             command.CommandText = "INSERT INTO season (onlineId, number, watched, seriesId) VALUES (@onlineId, @number, @watched, @seriesId)";
                             command.Parameters.AddWithValue("@onlineId", reader[5]);
                             command.Parameters.AddWithValue("@number", reader[6]);
-                            command.Parameters.AddWithValue("@watched", reader[7].Equals(0) ? "1" : "0");
+                            command.Parameters.AddWithValue("@watched", reader[7].Equals(0L) ? "1" : "0");
                             command.Parameters.AddWithValue("@seriesId", reader[0]);
                             command.ExecuteNonQuery();
 

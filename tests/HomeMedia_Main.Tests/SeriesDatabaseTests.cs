@@ -236,6 +236,9 @@ namespace HomeMedia_Main.Tests
             Assert.Equal(new[] { "Pilot (1)", "Pilot (2)" }, season.Episodes.Select(e => e.Title));
             Assert.Equal(new[] { "/tv/Lost/1x01.avi", "/tv/Lost/1x02.avi" }, season.Episodes.Select(e => e.Path));
             Assert.Equal(new[] { true, false }, season.Episodes.Select(e => e.Watched));
+            Assert.False(lost.Watched || season.Watched);
+            Series firefly = db.GetSeries(78874);
+            Assert.True(firefly.Watched && Assert.Single(firefly.Seasons).Watched);
             Assert.False(db.IsEpisodeInDB(127133));
             Assert.True(db.GetEpisode(297989).Watched);
             Assert.Equal("1200000000", db.GetPreviousTime());
