@@ -84,6 +84,14 @@ namespace HomeMedia_Main.Tests
             Assert.Equal(2, db.GetMovies(scott, PersonRole.Director, "title").Count);
             Assert.Empty(db.GetMovies(scott, PersonRole.Actor, "title"));
             Assert.Equal("Alien", Assert.Single(db.GetMovies(scott, PersonRole.Director, false, "title")).Title);
+
+            // an edit dialog hands back its own objects with the stored ids
+            db.SaveMovie(read, read.Files.Select(f => new File(f.Id, f.Path)).ToList(), new List<Person> { new Person(scott, "Sir Ridley Scott") },
+                read.Actors.Select(a => new Person(a.Id, a.Name)).ToList(), null, null);
+            read = db.GetMovie(blade.Id);
+            Assert.Equal(2, read.Files.Count);
+            Assert.Equal("Sir Ridley Scott", Assert.Single(read.Director).Name);
+            Assert.Equal("Harrison Ford", Assert.Single(read.Actors).Name);
         }
 
         [Fact]

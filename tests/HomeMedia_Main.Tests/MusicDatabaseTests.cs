@@ -164,7 +164,7 @@ namespace HomeMedia_Main.Tests
             Assert.Equal("Queen + Paul Rodgers", db.GetArtist(queen.Id).Name);
 
             Album album = db.GetAlbum(blue.Id);
-            List<Track> tracks = album.Tracks.ToList();
+            List<Track> tracks = db.GetTracksFor(blue.Id).ToList();
             tracks[0].Title = "So What (Take 3)";
             tracks.RemoveAt(1);
             tracks.Add(new Track(-1, "Blue in Green", "/music/Miles Davis/Kind of Blue/03.mp3") { Number = 3 });

@@ -19,5 +19,23 @@ namespace HomeMedia_Main.Movie_Files
             Id = id;
             Name = name;
         }
+
+        #region Object Overrides
+
+        public override bool Equals(object other)
+        {
+            if (other is Person)
+            {
+                return ((Person)other).Id == Id;
+            }
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
+        }
+
+        #endregion
     }
 }

@@ -11,5 +11,23 @@ namespace HomeMedia_Main.Movie_Files.DatabaseObjects
             Id = id;
             Path = path;
         }
+
+        #region Object Overrides
+
+        public override bool Equals(object other)
+        {
+            if (other is File)
+            {
+                return ((File)other).Id == Id;
+            }
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
+        }
+
+        #endregion
     }
 }

@@ -24,5 +24,23 @@ namespace HomeMedia_Main.Music_Files.DatabaseObjects
             Title = title;
             Path = path;
         }
+
+        #region Object Overrides
+
+        public override bool Equals(object other)
+        {
+            if (other is Track)
+            {
+                return ((Track)other).Id == Id;
+            }
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id.GetHashCode();
+        }
+
+        #endregion
     }
 }
