@@ -180,6 +180,10 @@ namespace HomeMedia_Main.Tests
             Assert.False(db.IsTrackInDB("/music/Miles Davis/Kind of Blue/02.mp3"));
             // the genre that no album uses any more goes
             Assert.DoesNotContain("Jazz", db.GetGenres(false, (bool?)null).Select(g => g.Name));
+
+            // an album whose tracks are all replaced stays, with the new ones
+            db.SaveAlbum(db.GetAlbum(news.Id), new List<Track> { new Track(-1, "We Are the Champions", "/music/Queen/News of the World/02.mp3") }, null);
+            Assert.Equal("We Are the Champions", Assert.Single(db.GetAlbum(news.Id).Tracks).Title);
         }
 
         [Fact]

@@ -1498,16 +1498,16 @@ namespace HomeMedia_Main.Music_Files
                     }
                 }
 
-                //Delete useless
-                foreach (HomeMedia_Main.Music_Files.DatabaseObjects.Track item in uselessTracks)
-                {
-                    DeleteTrack(item.Id);
-                }
-
                 //Insert new tracks
                 foreach (HomeMedia_Main.Music_Files.DatabaseObjects.Track item in tracks)
                 {
                     InsertTrack(item);
+                }
+
+                //Delete useless
+                foreach (HomeMedia_Main.Music_Files.DatabaseObjects.Track item in uselessTracks)
+                {
+                    DeleteTrack(item.Id);
                 }
             }
             catch (Exception e)
@@ -2896,9 +2896,6 @@ namespace HomeMedia_Main.Music_Files
                     }
                 }
 
-                //Adding prefix folder for music files
-                PATH_TO_THUMBS += "\\Music";
-
                 //Create database, if needed
                 if (!File.Exists(PATH_TO_DB + "\\MusicDatabase.db3"))
                 {
@@ -2921,6 +2918,9 @@ namespace HomeMedia_Main.Music_Files
                         }
                     }
                 }
+
+                //Adding prefix folder for music files
+                PATH_TO_THUMBS += "\\Music";
             }
             catch (Exception e)
             {
@@ -2995,8 +2995,11 @@ namespace HomeMedia_Main.Music_Files
         /// </summary>
         private void WritePaths()
         {
-            PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
-            PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            if (!File.Exists(GlobalSettings.INFO_FOLDER + "\\paths.xml"))
+            {
+                PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
+                PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            }
 
             //Create info folder, if needed
             if (!Directory.Exists(GlobalSettings.INFO_FOLDER))
