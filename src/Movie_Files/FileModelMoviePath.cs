@@ -232,7 +232,7 @@ namespace HomeMedia_Main.Movie_Files
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _path.ToLower().GetHashCode();
         }
 
         #endregion

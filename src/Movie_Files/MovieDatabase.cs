@@ -1632,6 +1632,11 @@ namespace HomeMedia_Main.Movie_Files
                 command = new SQLiteCommand(connection);
                 command.CommandText = "DELETE FROM genre WHERE id = " + genreId;
                 command.ExecuteNonQuery();
+                command.CommandText = string.Format("DELETE FROM file WHERE id IN (SELECT fileId FROM movielinkfile, movie WHERE movieId = movie.id AND genreId = {0}); "
+                                                    + "DELETE FROM movielinkfile WHERE movieId IN (SELECT id FROM movie WHERE genreId = {0}); "
+                                                    + "DELETE FROM movielinkperson WHERE movieId IN (SELECT id FROM movie WHERE genreId = {0}); "
+                                                    + "DELETE FROM person WHERE id NOT IN (SELECT personId FROM movielinkperson)", genreId);
+                command.ExecuteNonQuery();
                 command.CommandText = "DELETE FROM movie WHERE genreId = " + genreId;
                 command.ExecuteNonQuery();
             }
@@ -2158,7 +2163,6 @@ namespace HomeMedia_Main.Movie_Files
                         Directory.CreateDirectory(PATH_TO_THUMBS);
                     }
                 }
-                PATH_TO_THUMBS += "\\Movies";
 
                 //test database folder / file
                 //UPDATE paths.xml until default values are reached when still there are errors
@@ -2188,6 +2192,7 @@ namespace HomeMedia_Main.Movie_Files
                         }
                     }
                 }
+                PATH_TO_THUMBS += "\\Movies";
             }
             catch (Exception ex)
             {
@@ -2244,9 +2249,12 @@ namespace HomeMedia_Main.Movie_Files
 
         private void WritePaths()
         {
-            //Set default paths
-            PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
-            PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            //Set default paths, if there are none yet
+            if (!System.IO.File.Exists(GlobalSettings.INFO_FOLDER + "\\paths.xml"))
+            {
+                PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
+                PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            }
 
             if (!Directory.Exists(GlobalSettings.INFO_FOLDER))
             {

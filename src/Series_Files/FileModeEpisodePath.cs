@@ -241,7 +241,7 @@ namespace HomeMedia_Main.Series_Files
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Path.ToLower().GetHashCode();
         }
     }
 }

@@ -52,6 +52,29 @@ namespace HomeMedia_Main.Tests
         }
 
         [Fact]
+        public void AThumbsFolderThatCannotBeMadeKeepsTheDatabaseFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "homemedia-" + Guid.NewGuid().ToString("N"));
+            string paths = Path.Combine(GlobalSettings.INFO_FOLDER, "paths.xml");
+            Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(Path.Combine(folder, "file"), "");
+            System.IO.File.WriteAllText(paths, string.Format("<paths><database>{0}</database><thumbs>{0}/file/thumbs</thumbs></paths>", folder));
+            var custom = new MovieDatabase();
+            try
+            {
+                custom.Connect();
+                Assert.True(System.IO.File.Exists(Path.Combine(folder, "MovieDatabase.db3")));
+                Assert.Contains("<database>" + folder + "</database>", System.IO.File.ReadAllText(paths));
+            }
+            finally
+            {
+                custom.Disconnect();
+                System.IO.File.Delete(paths);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SavedMoviesAreReadBackWithTheirFilesAndPeople()
         {
             int action = db.AddGenre(new Genre(-1, "Action")).Id;
@@ -193,6 +216,8 @@ namespace HomeMedia_Main.Tests
             db.DeleteGenre(action.Id);
             Assert.Equal(empty.Id, Assert.Single(db.GetGenres(false)).Id);
             Assert.Empty(db.GetMovies());
+            Assert.False(db.IsFileInDB(new File(-1, "/m/alien.avi")));
+            Assert.Empty(db.GetPersons(PersonRole.Director));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using HomeMedia_Main.Movie_Files;
@@ -114,6 +115,8 @@ namespace HomeMedia_Main.Tests
             Assert.True(new FileModeEpisodePath("C:\\Series\\Lost\\1x01.avi").Equals("c:\\series\\lost\\1X01.avi"));
             Assert.True(new FileModeEpisodePath("C:\\Series\\Lost\\1x01.avi").Equals(new FileModeEpisodePath("c:\\SERIES\\lost\\1x01.avi")));
             Assert.False(new FileModeEpisodePath("C:\\Series\\Lost\\1x01.avi").Equals(42));
+            Assert.Contains(new FileModeMoviePath("c:\\movies\\alien.AVI"), new HashSet<FileModeMoviePath> { new FileModeMoviePath("C:\\Movies\\Alien.avi") });
+            Assert.Contains(new FileModeEpisodePath("c:\\series\\lost\\1X01.avi"), new HashSet<FileModeEpisodePath> { new FileModeEpisodePath("C:\\Series\\Lost\\1x01.avi") });
         }
     }
 }

@@ -25,6 +25,7 @@ namespace HomeMedia_Main.Tests
             Assert.Equal("st4SW4hope7", starWars.VideoId);
             Assert.Equal("Star Wars (1977) - Original Trailer", starWars.Title);
 
+            Assert.Equal("st4Fast0009", TrailerSearcher.SearchTrailerFor("Fast & Furious", 2009).VideoId);
             Assert.Null(TrailerSearcher.SearchTrailerFor("Alien", 1986).VideoId);
             Assert.Null(TrailerSearcher.SearchTrailerFor("", 1979).VideoId);
             Assert.Null(TrailerSearcher.SearchTrailerFor(null, 1979).VideoId);

@@ -15,7 +15,7 @@ namespace HomeMedia_Main.Movie_Files.YouTube
             if (!String.IsNullOrEmpty(title))
             {
                 title = Regex.Replace(title, REPLACE_PATTERN, "");
-                title = Uri.EscapeUriString(title);
+                title = Uri.EscapeDataString(title);
             }
             string url = String.Format(@"http://trailers.example/youtubeTrailer/?title={0}&year={1}", title, year);
             string content = HtmlUtil.GetPageContent(url, Encoding.UTF8);
