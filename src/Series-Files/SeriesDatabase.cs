@@ -1188,7 +1188,7 @@ namespace HomeMedia_Main.Series_Files
                 reader.Dispose();
 
                 //check if we have to update the series as well
-                MarkSeriesWatched(season.SeriesId, season.Watched, false);
+                MarkSeasonWatched(season.OnlineId, season.Watched, false);
             }
             catch (Exception e)
             {
@@ -1813,7 +1813,7 @@ namespace HomeMedia_Main.Series_Files
                 reader.Dispose();
 
                 //check if we have to update the season as well
-                MarkSeasonWatched(episode.SeasonId, episode.Watched, false);
+                MarkEpisodeWatched(episode.OnlineId, episode.Watched);
             }
             catch (Exception e)
             {
@@ -2560,7 +2560,6 @@ namespace HomeMedia_Main.Series_Files
                         Directory.CreateDirectory(PATH_TO_THUMBS);
                     }
                 }
-                PATH_TO_THUMBS += "\\Series";
 
                 //create path and file if not exist
                 if (!File.Exists(PATH_TO_DB + "\\SeriesDatabase.db3"))
@@ -2585,6 +2584,7 @@ namespace HomeMedia_Main.Series_Files
                         }
                     }
                 }
+                PATH_TO_THUMBS += "\\Series";
             }
             catch (Exception e)
             {
@@ -2647,12 +2647,15 @@ namespace HomeMedia_Main.Series_Files
         }
 
         /// <summary>
-        /// Write paths (default) to the XML
+        /// Write paths (default, if there are none yet) to the XML
         /// </summary>
         private void WritePaths()
         {
-            PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
-            PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            if (!File.Exists(GlobalSettings.INFO_FOLDER + "\\paths.xml"))
+            {
+                PATH_TO_DB = GlobalSettings.DATABASE_FOLDER;
+                PATH_TO_THUMBS = GlobalSettings.THUMBS_FOLDER;
+            }
 
             if (!Directory.Exists(GlobalSettings.INFO_FOLDER))
             {

@@ -154,6 +154,12 @@ namespace HomeMedia_Main.Tests
             Assert.Equal("Lost", Assert.Single(db.GetSeries(false, true)).Title);
             db.MarkSeriesWatched(10, false, false);
             Assert.Equal(new[] { false, true, true, true, true, true }, Watched(10));
+
+            // a watched episode or season inserted beside unwatched ones leaves their season and series unwatched
+            Insert(20, "Firefly", 1);
+            db.InsertEpisode(new Episode(-1, "Episode 2", 2, "C:\\Series\\Firefly\\1x02.avi") { OnlineId = 2012, SeasonId = 201, Watched = true }, 20);
+            db.InsertSeason(new Season(-1, 2, new ObservableCollection<Episode>()) { OnlineId = 202, SeriesId = 20, Watched = true });
+            Assert.Equal(new[] { false, false, true, false, true }, Watched(20));
         }
 
         [Fact]
