@@ -146,7 +146,7 @@ namespace HomeMedia_Main.Series_Files
         {
             parseStr = Regex.Escape(parseStr);
             string result = parseStr + "$";
-            bool c1 = false, c2 = false, c3 = false, c4 = false;
+            bool seriesReplaced = false, seasonReplaced = false, episodeReplaced = false, titleReplaced = false;
 
             try
             {
@@ -160,26 +160,26 @@ namespace HomeMedia_Main.Series_Files
                     {
                         //things like <#>
                         case "<series>":
-                            if (c1 == false)
+                            if (seriesReplaced == false)
                             {
                                 result = result.Replace("<series>", @"(?<series>[^\\$]+?)");
                             }
-                            c1 = true;
+                            seriesReplaced = true;
                             break;
                         case "<season>":
-                            if (c2 == false)
+                            if (seasonReplaced == false)
                                 result = result.Replace("<season>", @"(?<season>[0-9]\d?)");
-                            c2 = true;
+                            seasonReplaced = true;
                             break;
                         case "<episode>":
-                            if (c3 == false)
+                            if (episodeReplaced == false)
                                 result = result.Replace("<episode>", @"(?<episode>[0-9]+)");
-                            c3 = true;
+                            episodeReplaced = true;
                             break;
                         case "<title>":
-                            if (c4 == false)
+                            if (titleReplaced == false)
                                 result = result.Replace("<title>", @"(?<title>[^\\]*?)");
-                            c4 = true;
+                            titleReplaced = true;
                             break;
                         default:
                             result = result.Replace(pattern.Value, ".*?");
