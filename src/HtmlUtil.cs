@@ -58,8 +58,6 @@ namespace HomeMedia_Main
             myWebClient.Proxy = null;
             myWebClient.Encoding = encoding;
             myWebClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            Stream responseStream = null;
-            StreamReader streamReader = null;
             try
             {
                 pageContent = myWebClient.UploadString(url, postParameter);
@@ -71,14 +69,6 @@ namespace HomeMedia_Main
             finally
             {
                 //关闭资源
-                if (responseStream != null)
-                {
-                    responseStream.Close();
-                }
-                if (streamReader != null)
-                {
-                    streamReader.Close();
-                }
                 myWebClient.Dispose();
             }
             return pageContent;

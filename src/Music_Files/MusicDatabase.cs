@@ -2308,8 +2308,7 @@ namespace HomeMedia_Main.Music_Files
                 //Get data
                 databaseReader = command.ExecuteReader();
                 databaseReader.Read();
-                String str = databaseReader[0].ToString();
-                ret = int.Parse(str) > 0;
+                ret = int.Parse(databaseReader[0].ToString()) > 0;
             }
             catch (Exception e)
             {

@@ -659,8 +659,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT Count(*) FROM series WHERE onlineId = {0}", seriesId);
                 reader = command.ExecuteReader();
                 reader.Read();
-                String resultQuery = reader[0].ToString();
-                result = int.Parse(resultQuery) > 0;
+                result = int.Parse(reader[0].ToString()) > 0;
             }
             catch (Exception e)
             {
@@ -1243,8 +1242,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT Count(*) FROM season WHERE onlineId = {0}", seasonId);
                 reader = command.ExecuteReader();
                 reader.Read();
-                String resultQuery = reader[0].ToString();
-                result = int.Parse(resultQuery) > 0;
+                result = int.Parse(reader[0].ToString()) > 0;
             }
             catch (Exception e)
             {
@@ -1872,8 +1870,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE path LIKE '{0}'", path.Replace("'", "''"));
                 reader = command.ExecuteReader();
                 reader.Read();
-                String resultQuery = reader[0].ToString();
-                result = int.Parse(resultQuery) > 0;
+                result = int.Parse(reader[0].ToString()) > 0;
             }
             catch (Exception e)
             {
@@ -1913,8 +1910,7 @@ namespace HomeMedia_Main.Series_Files
                 command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE onlineId = {0}", episodeId);
                 reader = command.ExecuteReader();
                 reader.Read();
-                String resultQuery = reader[0].ToString();
-                result = int.Parse(resultQuery) > 0;
+                result = int.Parse(reader[0].ToString()) > 0;
             }
             catch (Exception e)
             {

@@ -58,7 +58,7 @@ namespace HomeMedia_Main.wpf
                         image.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
                         image.CacheOption = BitmapCacheOption.OnLoad;
                         int decodeWidth = 0;
-                        if (parameter != null && Int32.TryParse(parameter.ToString(), out decodeWidth))
+                        if (parameter != null && Int32.TryParse(parameter, out decodeWidth))
                         {
                             image.DecodePixelWidth = decodeWidth;
                         }
