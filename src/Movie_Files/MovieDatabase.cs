@@ -2019,6 +2019,7 @@ namespace HomeMedia_Main.Movie_Files
             {
                 try
                 {
+                    Disconnect();
                     connection = new SQLiteConnection();
                     connection.ConnectionString = string.Format("Data Source={0}\\MovieDatabase.db3", PATH_TO_DB);
 
@@ -2059,6 +2060,7 @@ namespace HomeMedia_Main.Movie_Files
         private void CreateDatabase()
         {
             //create tables
+            Disconnect();
             connection = new SQLiteConnection();
             connection.ConnectionString = string.Format("Data Source={0}\\MovieDatabase.db3", PATH_TO_DB);
 

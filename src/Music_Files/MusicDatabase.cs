@@ -2798,6 +2798,7 @@ namespace HomeMedia_Main.Music_Files
             {
                 try
                 {
+                    this.Disconnect();
                     this.connection = new SQLiteConnection();
                     this.connection.ConnectionString = String.Format("Data Source={0}\\MusicDatabase.db3", PATH_TO_DB);
                     this.connection.Open();
@@ -2821,6 +2822,7 @@ namespace HomeMedia_Main.Music_Files
         }
         private bool CreateDatabase()
         {
+            this.Disconnect();
             this.connection = new SQLiteConnection();
             this.connection.ConnectionString = String.Format("Data Source={0}\\MusicDatabase.db3", PATH_TO_DB);
 

@@ -1652,7 +1652,7 @@ namespace HomeMedia_Main.Series_Files
                     path = "";
                 }
                 command = new SQLiteCommand(connection);
-                command.CommandText = String.Format("SELECT episode.id, episode.onlineId, title, plot, episode.number, episode.path, episode.watched, seasonId, seriesId FROM episode, season WHERE path LIKE '{0}' AND season.onlineId = seasonId", path.Replace("'", "''"));
+                command.CommandText = String.Format("SELECT episode.id, episode.onlineId, title, plot, episode.number, episode.path, episode.watched, seasonId, seriesId FROM episode, season WHERE path = '{0}' AND season.onlineId = seasonId", path.Replace("'", "''"));
                 reader = command.ExecuteReader();
 
                 while (reader.Read())
@@ -1867,7 +1867,7 @@ namespace HomeMedia_Main.Series_Files
                     path = "";
                 }
                 command = new SQLiteCommand(connection);
-                command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE path LIKE '{0}'", path.Replace("'", "''"));
+                command.CommandText = String.Format("SELECT Count(*) FROM episode WHERE path = '{0}'", path.Replace("'", "''"));
                 reader = command.ExecuteReader();
                 reader.Read();
                 result = int.Parse(reader[0].ToString()) > 0;
@@ -1952,6 +1952,7 @@ namespace HomeMedia_Main.Series_Files
                     "SELECT EpisodeCount FROM online_series";
 
                 reader = command.ExecuteReader();
+                count = 0;
                 while (reader.Read())
                 {
                     count += int.Parse(reader[0].ToString());
@@ -2448,6 +2449,7 @@ namespace HomeMedia_Main.Series_Files
                 //try to drop tables
                 try
                 {
+                    Disconnect();
                     connection = new SQLiteConnection();
                     connection.ConnectionString = String.Format("Data Source={0}\\SeriesDatabase.db3", PATH_TO_DB);
                     connection.Open();
@@ -2479,6 +2481,7 @@ namespace HomeMedia_Main.Series_Files
         /// </summary>
         private bool CreateDatabase()
         {
+            Disconnect();
             connection = new SQLiteConnection();
             connection.ConnectionString = String.Format("Data Source={0}\\SeriesDatabase.db3", PATH_TO_DB);
             SQLiteCommand command = null;

@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using HomeMedia_Main.Series_Files;
 using HomeMedia_Main.Series_Files.DatabaseObjects;
 using Xunit;
@@ -41,6 +43,19 @@ namespace HomeMedia_Main.Tests
             }
         }
 
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        private static int OpenHandles(string fileName)
+        {
+            var buffer = new byte[4096];
+            return Directory.GetFiles("/proc/self/fd").Count(fd =>
+            {
+                int length = readlink(fd, buffer, buffer.Length);
+                return length > 0 && Encoding.UTF8.GetString(buffer, 0, length).EndsWith(fileName);
+            });
+        }
+
         private bool[] Watched(int seriesId)
         {
             Series series = db.GetSeries(seriesId);
@@ -54,8 +69,10 @@ namespace HomeMedia_Main.Tests
         {
             Assert.True(db.IsConnected);
             Assert.True(File.Exists(Path.Combine(GlobalSettings.DATABASE_FOLDER, "SeriesDatabase.db3")));
+            db.Connect();
             db.Disconnect();
             Assert.False(db.IsConnected);
+            Assert.Equal(0, OpenHandles("SeriesDatabase.db3"));
         }
 
         [Fact]
@@ -103,6 +120,7 @@ namespace HomeMedia_Main.Tests
             Assert.False(db.IsEpisodeInDB(1022));
             Assert.True(db.IsEpisodeInDB("C:\\Series\\Lost\\Season 2\\Lost S02E01.avi"));
             Assert.False(db.IsEpisodeInDB("C:\\Series\\Lost\\Season 2\\Lost S02E02.avi"));
+            Assert.False(db.IsEpisodeInDB("C:\\Series\\Lost\\Season_2\\Lost S02E01.avi"));
         }
 
         [Fact]
@@ -175,6 +193,8 @@ namespace HomeMedia_Main.Tests
             Assert.True(db.GetSeries(10).Watched);
 
             int seriesId;
+            Assert.Null(db.DeleteEpisode("C:\\Series\\Lost\\Season_1\\Lost S01E02.avi", out seriesId));
+            Assert.True(db.IsEpisodeInDB(1012));
             Episode deleted = db.DeleteEpisode("C:\\Series\\Lost\\Season 1\\Lost S01E02.avi", out seriesId);
             Assert.Equal(1012, deleted.OnlineId);
             Assert.Equal(10, seriesId);
@@ -249,12 +269,12 @@ namespace HomeMedia_Main.Tests
             Assert.True(db.GetEpisode(297989).Watched);
             Assert.Equal("1200000000", db.GetPreviousTime());
 
-            // one report an imported episode, counted from 0 up to the count of the import
+            // one report an imported episode, counted from 0 up to below the count of the import
             for (int i = 0; i < 100 && progress.Count < 3; i++)
                 System.Threading.Thread.Sleep(20);
             lock (progress)
                 Assert.Equal(new[] { 0, 1, 2 }, progress.OrderBy(p => p));
-            Assert.Equal(2, count);
+            Assert.Equal(3, count);
 
             Directory.Delete(folder, true);
         }
