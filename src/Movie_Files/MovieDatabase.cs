@@ -500,7 +500,7 @@ namespace HomeMedia_Main.Movie_Files
                             movie.Year,
                             movie.Runtime,
                             movie.Watched ? 1 : 0,
-                            DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff"),
+                            DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff", CultureInfo.InvariantCulture),
                             movie.GenreId,
                             movie.Type.Replace("'", "''"),
                             movie.LangId,
@@ -549,7 +549,7 @@ namespace HomeMedia_Main.Movie_Files
                             movie.Year,
                             movie.Runtime,
                             movie.Watched ? 1 : 0,
-                            DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff"),
+                            DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff", CultureInfo.InvariantCulture),
                             movie.GenreId,
                             movie.Type.Replace("'", "''"),
                             movie.LangId,
@@ -857,7 +857,7 @@ namespace HomeMedia_Main.Movie_Files
                 if (string.IsNullOrEmpty(file.Path))
                     file.Path = "";
                 command = new SQLiteCommand(connection);
-                command.CommandText = string.Format("SELECT COUNT(*) FROM file WHERE path LIKE '{0}'", file.Path.Replace("'", "''"));
+                command.CommandText = string.Format("SELECT COUNT(*) FROM file WHERE path = '{0}'", file.Path.Replace("'", "''"));
                 using (SQLiteDataReader reader = command.ExecuteReader())
                 {
                     reader.Read();
@@ -1600,7 +1600,7 @@ namespace HomeMedia_Main.Movie_Files
 
                 if (genre.Id <= 0)
                 {
-                    command.CommandText = "SELECT seq FROM sqlite_sequence WHERE name = 'movie'";
+                    command.CommandText = "SELECT seq FROM sqlite_sequence WHERE name = 'genre'";
                     reader = command.ExecuteReader();
                     if (reader.Read())
                     {
@@ -1974,7 +1974,7 @@ namespace HomeMedia_Main.Movie_Files
                     }
 
                     if (langId == -1)
-                        langId = enIndex;
+                        langId = languages.IndexOf(CultureInfo.GetCultures(CultureTypes.NeutralCultures)[enIndex].DisplayName);
 
                     //save
                     command.CommandText = "";

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using HomeMedia_Main.Common_Files.DatabaseObjects;
@@ -115,6 +116,20 @@ namespace HomeMedia_Main.Tests
             Assert.Equal(2, read.Files.Count);
             Assert.Equal("Sir Ridley Scott", Assert.Single(read.Director).Name);
             Assert.Equal("Harrison Ford", Assert.Single(read.Actors).Name);
+
+            // the time of the change is read back whatever time separator the culture uses
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            var dotted = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            dotted.DateTimeFormat.TimeSeparator = ".";
+            CultureInfo.CurrentCulture = dotted;
+            try
+            {
+                Assert.Equal(DateTime.Today, db.GetMovie(Save("Aliens", 1986, false, action, new[] { "/m/aliens.avi" }, "James Cameron", new string[0]).Id).UpdatedOn.Date);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -188,6 +203,7 @@ namespace HomeMedia_Main.Tests
             Assert.Equal(new[] { "/m/a.avi", "/m/b.avi" }, db.GetAllFiles().Select(f => f.Path));
             Assert.True(db.IsFileInDB(new File(-1, "/m/a.avi")));
             Assert.False(db.IsFileInDB(new File(-1, "/m/c.avi")));
+            Assert.False(db.IsFileInDB(new File(-1, "/m_a.avi")));
 
             List<Person> actors = db.GetPersons(PersonRole.Actor);
             Assert.Equal(new[] { "Michael Biehn", "Sigourney Weaver" }, actors.Select(p => p.Name));
@@ -236,6 +252,21 @@ namespace HomeMedia_Main.Tests
 
             db.RecreateLanguageTable();
             Assert.Equal(languages.Select(l => l.Name), db.GetLanguages(false).Select(l => l.Name));
+
+            // a culture whose language is not in the list takes English as the default
+            db.Disconnect();
+            TestFolders.DeleteDatabase("MovieDatabase.db3");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("sr-Latn-RS");
+            try
+            {
+                db.Connect();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(new CultureInfo("en").DisplayName, db.GetLanguage(db.GetDefaultLanguageId()).Name);
         }
     }
 }
