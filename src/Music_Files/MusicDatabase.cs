@@ -612,7 +612,7 @@ namespace HomeMedia_Main.Music_Files
                 command.ExecuteNonQuery();
 
                 //Get id
-                command.CommandText = "SELECT id FROM artist WHERE name LIKE @name";
+                command.CommandText = "SELECT last_insert_rowid()";
                 databaseReader = command.ExecuteReader();
                 databaseReader.Read();
                 artist.Id = int.Parse(databaseReader[0].ToString());
@@ -1540,7 +1540,7 @@ namespace HomeMedia_Main.Music_Files
                 command.ExecuteNonQuery();
 
                 //Get id
-                command.CommandText = String.Format("SELECT id FROM album WHERE title LIKE @title AND artistId = {0}", album.ArtistId);
+                command.CommandText = "SELECT last_insert_rowid()";
                 SQLiteDataReader databaseReader = command.ExecuteReader();
                 databaseReader.Read();
                 album.Id = int.Parse(databaseReader[0].ToString());
@@ -1860,7 +1860,7 @@ namespace HomeMedia_Main.Music_Files
 
                 //Sql
                 command = new SQLiteCommand(this.connection);
-                command.CommandText = "SELECT * FROM track WHERE path LIKE @path";
+                command.CommandText = "SELECT * FROM track WHERE path = @path";
                 command.Parameters.AddWithValue("@path", path);
 
                 //Get data
@@ -2050,7 +2050,7 @@ namespace HomeMedia_Main.Music_Files
 
                 //Get it
                 command = new SQLiteCommand(this.connection);
-                command.CommandText = "SELECT track.id, track.title, number, disc, path, rating, duration, albumId, artistId FROM track, album WHERE path LIKE @path AND album.id = albumId";
+                command.CommandText = "SELECT track.id, track.title, number, disc, path, rating, duration, albumId, artistId FROM track, album WHERE path = @path AND album.id = albumId";
                 command.Parameters.AddWithValue("@path", path);
                 databaseReader = command.ExecuteReader();
                 while (databaseReader.Read())
@@ -2262,7 +2262,7 @@ namespace HomeMedia_Main.Music_Files
                 command.ExecuteNonQuery();
 
                 //Get id
-                command.CommandText = "SELECT id FROM track WHERE path LIKE @path";
+                command.CommandText = "SELECT last_insert_rowid()";
                 SQLiteDataReader databaseReader = command.ExecuteReader();
                 databaseReader.Read();
                 track.Id = int.Parse(databaseReader[0].ToString());
@@ -2302,7 +2302,7 @@ namespace HomeMedia_Main.Music_Files
 
                 //Sql
                 command = new SQLiteCommand(this.connection);
-                command.CommandText = "SELECT Count(*) FROM track WHERE path LIKE @path";
+                command.CommandText = "SELECT Count(*) FROM track WHERE path = @path";
                 command.Parameters.AddWithValue("@path", path);
 
                 //Get data
@@ -2605,7 +2605,7 @@ namespace HomeMedia_Main.Music_Files
                 command.ExecuteNonQuery();
 
                 //Get id
-                command.CommandText = "SELECT id FROM genre WHERE name LIKE @name";
+                command.CommandText = "SELECT last_insert_rowid()";
                 SQLiteDataReader databaseReader = command.ExecuteReader();
                 databaseReader.Read();
                 genre.Id = int.Parse(databaseReader[0].ToString());

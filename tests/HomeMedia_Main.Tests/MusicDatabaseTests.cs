@@ -93,6 +93,12 @@ namespace HomeMedia_Main.Tests
             Assert.Equal(new[] { "Queen" }, Names(db.GetArtistsByDecade(false, 1970)));
             Assert.Equal(2, Assert.Single(db.GetArtistsByDecade(true, 1970)).Count);
             Assert.Empty(db.GetArtistsByDecade(false, 1980));
+
+            // an artist of the same name is a new one, with its own id
+            var namesake = new Artist(-1, "QUEEN", new ObservableCollection<Album>());
+            db.InsertArtist(namesake);
+            Assert.NotEqual(queen.Id, namesake.Id);
+            Assert.Equal("QUEEN", db.GetArtist(namesake.Id).Name);
         }
 
         [Fact]
@@ -118,6 +124,11 @@ namespace HomeMedia_Main.Tests
             Assert.Empty(db.GetAlbumsForByGenre(false, queen.Id, jazz.Id));
             Assert.Equal(new[] { "Kind of Blue" }, Titles(db.GetAlbumsForByGenre(true, miles.Id, jazz.Id)));
             Assert.Equal(new[] { "Kind of Blue" }, Titles(db.GetAlbumsForDecade(false, miles.Id, 1950)));
+
+            // an album of the same title by the same artist is a new one, with its own id
+            Album reissue = AddAlbum(queen, "News of the World", 2017, rock);
+            Assert.NotEqual(news.Id, reissue.Id);
+            Assert.Equal(2017, db.GetAlbum(reissue.Id).Year);
         }
 
         [Fact]
@@ -134,6 +145,13 @@ namespace HomeMedia_Main.Tests
             List<FileModeMusicPath> files = db.GetAllTrackFiles();
             Assert.Equal(5, files.Count);
             Assert.Equal("/music/Miles Davis/Kind of Blue/01.mp3", files[0].Path);
+
+            // an underscore in a path stands for itself
+            var copy = new Track(-1, "So What", "/music/Miles_Davis/Kind of Blue/01.mp3") { AlbumId = blue.Id };
+            Assert.False(db.IsTrackInDB(copy.Path));
+            db.InsertTrack(copy);
+            Assert.NotEqual(soWhat.Id, copy.Id);
+            Assert.Equal(copy.Id, db.GetTrack(copy.Path).Id);
         }
 
         [Fact]
