@@ -103,7 +103,7 @@ namespace HomeMedia_Main.Common_Files
             return string.Empty;
           }
 
-          if (source.StartsWith("http://"))
+          if (source.StartsWith("http://") || source.StartsWith("https://"))
           {
             memoryStream = HtmlUtil.DownloadCover(source);
 

@@ -26,6 +26,7 @@ namespace HomeMedia_Main.Common_Files
         public SortedObservableCollection(List<T> list)
             : base(list)
         {
+            Sort();
         }
 
         /// <summary>

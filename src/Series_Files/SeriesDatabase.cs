@@ -501,7 +501,7 @@ namespace HomeMedia_Main.Series_Files
             {
                 if (!String.IsNullOrEmpty(bannerPath))
                 {
-                    if (bannerPath.StartsWith("http://"))
+                    if (bannerPath.StartsWith("http://") || bannerPath.StartsWith("https://"))
                     {
                         if (bannerPath.ToLower().EndsWith(".jpg") || bannerPath.EndsWith(".jpeg"))
                         {
@@ -515,7 +515,7 @@ namespace HomeMedia_Main.Series_Files
             {
                 if (!String.IsNullOrEmpty(posterPath))
                 {
-                    if (posterPath.StartsWith("http://"))
+                    if (posterPath.StartsWith("http://") || posterPath.StartsWith("https://"))
                     {
                         if (posterPath.ToLower().EndsWith(".jpg") || posterPath.EndsWith(".jpeg"))
                         {
@@ -529,7 +529,7 @@ namespace HomeMedia_Main.Series_Files
             {
                 if (!String.IsNullOrEmpty(backdropPath))
                 {
-                    if (backdropPath.StartsWith("http://"))
+                    if (backdropPath.StartsWith("http://") || backdropPath.StartsWith("https://"))
                     {
                         if (backdropPath.ToLower().EndsWith(".jpg") || backdropPath.EndsWith(".jpeg"))
                         {
@@ -1148,7 +1148,7 @@ namespace HomeMedia_Main.Series_Files
             {
                 if (!String.IsNullOrEmpty(posterPath))
                 {
-                    if (posterPath.StartsWith("http://"))
+                    if (posterPath.StartsWith("http://") || posterPath.StartsWith("https://"))
                     {
                         if (posterPath.ToLower().EndsWith(".jpg") || posterPath.EndsWith(".jpeg"))
                         { 
@@ -1742,7 +1742,7 @@ namespace HomeMedia_Main.Series_Files
                 {
                     if (!String.IsNullOrEmpty(bannerPath))
                     {
-                        if (bannerPath.StartsWith("http://"))
+                        if (bannerPath.StartsWith("http://") || bannerPath.StartsWith("https://"))
                         {
                             if (bannerPath.ToLower().EndsWith(".jpg") || bannerPath.EndsWith(".jpeg"))
                             {

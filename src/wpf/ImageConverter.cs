@@ -40,12 +40,12 @@ namespace HomeMedia_Main.wpf
             {
                 if (!String.IsNullOrEmpty(path))
                 {
-                    if (path.StartsWith("http://") || File.Exists(path))
+                    if (path.StartsWith("http://") || path.StartsWith("https://") || File.Exists(path))
                     {
                         MemoryStream stream = null;
                         BitmapImage image = new BitmapImage();
                         image.BeginInit();
-                        if (path.StartsWith("http://"))
+                        if (path.StartsWith("http://") || path.StartsWith("https://"))
                         {
                             image.UriSource = new Uri(path);
                         }

@@ -157,6 +157,7 @@ namespace HomeMedia_Main.wpf
                     else
                         button1.Content = "Cancel";
                     button1.IsCancel = true;
+                    theResult = MessageBoxResult.Cancel;
                     break;
                 case MessageBoxButton.YesNo:
                     if (!string.IsNullOrEmpty(strYes))
@@ -189,6 +190,7 @@ namespace HomeMedia_Main.wpf
                     else
                         button1.Content = "Cancel";
                     button1.IsCancel = true;
+                    theResult = MessageBoxResult.Cancel;
                     break;
             }
             theButtons = button;

@@ -76,6 +76,7 @@ namespace HomeMedia_Main.Tests
         public void SortReordersAndNotifiesAReset()
         {
             var collection = new SortedObservableCollection<string>(new List<string> { "c", "a", "b" });
+            Assert.Equal(new[] { "a", "b", "c" }, collection);
             var actions = new List<NotifyCollectionChangedAction>();
             collection.CollectionChanged += (s, e) => actions.Add(e.Action);
 
