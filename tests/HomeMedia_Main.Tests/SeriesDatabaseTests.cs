@@ -269,7 +269,7 @@ namespace HomeMedia_Main.Tests
             Assert.True(db.GetEpisode(297989).Watched);
             Assert.Equal("1200000000", db.GetPreviousTime());
 
-            // one report an imported episode, counted from 0 up to below the count of the import
+            // one report an imported episode, counted from 0 up to one less than the count of the import
             for (int i = 0; i < 100 && progress.Count < 3; i++)
                 System.Threading.Thread.Sleep(20);
             lock (progress)
